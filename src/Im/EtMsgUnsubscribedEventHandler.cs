@@ -1,0 +1,12 @@
+using Et.Im.Messages;
+using System;
+
+namespace Et.Im
+{
+    /// <summary>
+    /// 消息已解除订阅回调
+    /// </summary>
+    /// <param name="sender"></param>
+    /// <param name="e"></param>
+    public delegate void EtMsgUnsubscribedEventHandler(Object sender, EtMsgUnsubscribedEventArgs e);
+}
