@@ -219,6 +219,7 @@ namespace Balancing
                         // SendQuery returns an empty string on a network error, so the empty-data
                         // check makes the next call retry.
                         _lastResponse.data = SendQuery(_serverIp, _port, data, 5000);
+                        _lastResponse.requestTpye = ToTypeCode(type);
                         _lastResponse.ActiveTime = DateTime.Now;
                         _lastResponse.timeout = 86400;
                     }

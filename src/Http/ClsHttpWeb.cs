@@ -40,7 +40,7 @@ namespace Et.Http
             // response.
             req.Timeout = 30000;
 
-            if (urlMethod == UrlMethod.GET)
+            if (urlMethod == UrlMethod.Get)
             {
                 req.Method = "GET";
             }
@@ -49,8 +49,8 @@ namespace Et.Http
                 req.Method = "POST";
             }
 
-            // None leaves ContentType unset.
-            if (urlContentType == UrlContentType.None)
+            // Default leaves ContentType unset.
+            if (urlContentType == UrlContentType.Default)
             {
                 req.ContentType = null;
             }

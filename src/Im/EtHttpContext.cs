@@ -6,7 +6,7 @@ using Et.Model;
 using Et.Utility;
 using Et.Interface;
 using Et.Banlance;
-using Et.LogTrace;
+using Core;
 
 namespace Et.Im
 {
@@ -69,8 +69,8 @@ namespace Et.Im
         /// <param name="config">配置参数</param>
         public EtHttpContext(EtConfig config)
         {
-            // Only the address is taken from the configuration here; the configuration object
-            // itself is not kept.
+            // The configuration is kept, so serveradd reads the address from it on every access.
+            this.config = config;
             serveradd = config.GetServerInfoByType(ServerType.WS);
         }
 
@@ -400,7 +400,7 @@ namespace Et.Im
             json.Append(Sdk.EndSq);
 
             string body = ClsTools.EncodeBase64(json.ToString());
-            string timsamp = ClsTools.GetRandString(10);
+            string timsamp = ClsTools.GetTimstamp();
 
             Dictionary<string, string> requestparameters = new Dictionary<string, string>();
             requestparameters.Add(Sdk.key, appkey);
