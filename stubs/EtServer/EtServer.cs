@@ -1,12 +1,14 @@
 // Stand-in for the instant-messaging service's servers, so that the SDK's calls run here: the
-// HTTP API at every Sdk URI and the file server (POST /upload, GET /<file id>). It is not the real
-// service: it keeps its users, buddies, groups, messages and files in memory only.
+// HTTP API at every Sdk URI, the file server (POST /upload, GET /<file id>) and the balance server
+// on TCP. It is not the real service: it keeps its users, buddies, groups, messages and files in
+// memory only.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -48,9 +50,16 @@ namespace Et.Stubs
             }
         }
 
+        /// <summary>
+        /// 负载平衡响应的有效时间(秒)
+        /// </summary>
+        private const int BalanceTimeout = 3600;
+
         private readonly string httpAddress;
+        private readonly string balanceAddress;
         private readonly Dictionary<string, string> apps;
         private HttpListener http;
+        private TcpListener balance;
 
         private readonly Dictionary<string, User> users = new Dictionary<string, User>();
         private readonly Dictionary<string, Group> groups = new Dictionary<string, Group>();
@@ -67,10 +76,12 @@ namespace Et.Stubs
         /// 构造方法
         /// </summary>
         /// <param name="httpAddress">HTTP 地址 host:port</param>
+        /// <param name="balanceAddress">负载平衡服务器地址 host:port, or null for none</param>
         /// <param name="apps">app key 与 secret key</param>
-        public EtServer(string httpAddress, Dictionary<string, string> apps)
+        public EtServer(string httpAddress, string balanceAddress, Dictionary<string, string> apps)
         {
             this.httpAddress = httpAddress;
+            this.balanceAddress = balanceAddress;
             this.apps = apps;
         }
 
@@ -80,19 +91,30 @@ namespace Et.Stubs
             http.Prefixes.Add(string.Format("http://{0}/", httpAddress));
             http.Start();
             new Thread(Serve) { IsBackground = true }.Start();
+            if (balanceAddress != null)
+            {
+                string[] hostPort = balanceAddress.Split(':');
+                balance = new TcpListener(IPAddress.Parse(hostPort[0]), int.Parse(hostPort[1]));
+                balance.Start();
+                new Thread(Balance) { IsBackground = true }.Start();
+            }
         }
 
         public void Stop()
         {
             http.Close();
+            if (balance != null)
+            {
+                balance.Stop();
+            }
         }
 
         /// <summary>
-        /// EtServer.exe --http HOST:PORT --app KEY:SECRET [--app KEY:SECRET ...]
+        /// EtServer.exe --http HOST:PORT --balance HOST:PORT --app KEY:SECRET [--app KEY:SECRET ...]
         /// </summary>
         public static void Main(string[] args)
         {
-            string httpAddress = null;
+            string httpAddress = null, balanceAddress = null;
             Dictionary<string, string> apps = new Dictionary<string, string>();
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
@@ -100,14 +122,18 @@ namespace Et.Stubs
                 {
                     httpAddress = args[i + 1];
                 }
+                else if (args[i] == "--balance")
+                {
+                    balanceAddress = args[i + 1];
+                }
                 else if (args[i] == "--app")
                 {
                     string[] app = args[i + 1].Split(new[] { ':' }, 2);
                     apps[app[0]] = app[1];
                 }
             }
-            new EtServer(httpAddress, apps).Start();
-            Console.WriteLine("EtServer: HTTP on {0}", httpAddress);
+            new EtServer(httpAddress, balanceAddress, apps).Start();
+            Console.WriteLine("EtServer: HTTP on {0}, balance server on {1}", httpAddress, balanceAddress);
             Thread.Sleep(Timeout.Infinite);
         }
 
@@ -183,6 +209,84 @@ namespace Et.Stubs
             return BitConverter.ToString(hash).Replace("-", "");
         }
 
+        private static string Md5(string text)
+        {
+            return Hex(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(text))).ToLower();
+        }
+
+        #endregion
+
+        #region 负载平衡
+
+        private void Balance()
+        {
+            while (true)
+            {
+                TcpClient client;
+                try
+                {
+                    client = balance.AcceptTcpClient();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                using (client)
+                {
+                    try
+                    {
+                        NetworkStream stream = client.GetStream();
+                        byte[] request = new byte[256];
+                        byte[] reply = BalanceReply(request, stream.Read(request, 0, request.Length));
+                        stream.Write(reply, 0, reply.Length);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// 负载平衡响应: a request that is all printable text is a compatible-mode query and gets
+        /// the HTTP address as text. Otherwise its printable start is the header, followed by
+        /// version, length (2), flags, type, timestamp (10), MD5(token + timestamp) (32) and the
+        /// token, zero-padded; the reply is "LB", version, length (2), flags, type, timeout (4)
+        /// and the address, empty when the signature or the type is wrong.
+        /// </summary>
+        private byte[] BalanceReply(byte[] request, int count)
+        {
+            int header = 0;
+            while (header < count && request[header] >= 0x20 && request[header] < 0x7f)
+            {
+                header++;
+            }
+            if (header == count)
+            {
+                return Encoding.UTF8.GetBytes(httpAddress);
+            }
+            byte type = request[header + 4];
+            int pos = header + 5;
+            string timestamp = Encoding.UTF8.GetString(request, pos, 10).TrimEnd('\0');
+            string signature = Encoding.UTF8.GetString(request, pos + 10, 32);
+            string token = Encoding.UTF8.GetString(request, pos + 42, count - pos - 42).TrimEnd('\0');
+            bool valid = type >= 1 && type <= 6 && signature == Md5(token + timestamp);
+
+            byte[] address = Encoding.UTF8.GetBytes(valid ? httpAddress : string.Empty);
+            byte[] reply = new byte[11 + address.Length];
+            reply[0] = (byte)'L';
+            reply[1] = (byte)'B';
+            reply[2] = request[header];
+            reply[3] = (byte)(reply.Length >> 8);
+            reply[4] = (byte)reply.Length;
+            reply[5] = request[header + 3];
+            reply[6] = type;
+            byte[] timeout = BitConverter.GetBytes(IPAddress.HostToNetworkOrder(valid ? BalanceTimeout : 0));
+            Array.Copy(timeout, 0, reply, 7, 4);
+            Array.Copy(address, 0, reply, 11, address.Length);
+            return reply;
+        }
+
         #endregion
 
         #region 文件
@@ -222,7 +326,7 @@ namespace Et.Stubs
             long timestamp;
             long now = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
             if (!apps.TryGetValue(key, out secret)
-                || form["sign"] != Hex(MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(key + secret + form["timestamp"]))).ToLower()
+                || form["sign"] != Md5(key + secret + form["timestamp"])
                 || !long.TryParse(form["timestamp"], out timestamp) || Math.Abs(now - timestamp) > 300)
             {
                 throw new ApiException(401, "key, sign or timestamp refused");

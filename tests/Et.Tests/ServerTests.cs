@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using Core;
+using Et.Banlance;
 using Et.Http;
 using Et.Im;
 using Et.Model;
@@ -16,21 +18,28 @@ using Xunit;
 namespace Et.Tests
 {
     /// <summary>
-    /// The SDK's calls against the stand-in server, started anew for each test.
+    /// The SDK's calls against the stand-in servers, started anew for each test.
     /// </summary>
-    public class ApiTests : IDisposable
+    public class ServerTests : IDisposable
     {
         private const string Key = "app";
         private const string Secret = "secret";
         private readonly string address = string.Format("127.0.0.1:{0}", FreePort());
-        private readonly EtServer server;
+        private readonly int balancePort = FreePort();
+        private EtServer server;
         private readonly EtHttpContext context;
 
-        public ApiTests()
+        public ServerTests()
         {
-            server = new EtServer(address, new Dictionary<string, string> { { Key, Secret } });
-            server.Start();
+            server = Started();
             context = new EtHttpContext(address, "alice");
+        }
+
+        private EtServer Started()
+        {
+            EtServer started = new EtServer(address, string.Format("127.0.0.1:{0}", balancePort), new Dictionary<string, string> { { Key, Secret } });
+            started.Start();
+            return started;
         }
 
         public void Dispose()
@@ -38,7 +47,7 @@ namespace Et.Tests
             server.Stop();
         }
 
-        internal static int FreePort()
+        private static int FreePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -143,6 +152,40 @@ namespace Et.Tests
             Assert.Equal(ClsTools.GetFileMD5(path), (string)json["md5"]);
             string url = string.Format("http://{0}/{1}", address, json["fileid"]);
             Assert.Equal(System.IO.File.ReadAllText(path), ClsHttpWeb.Request(url, UrlMethod.Get, UrlContentType.Default, null));
+        }
+
+        [Fact]
+        public void BinaryBalanceFindsTheServerAndKeepsItCached()
+        {
+            server.Stop();
+            EtConfig config = new EtConfig(Key, Secret, "127.0.0.1", balancePort, "alice");
+            // Made while no balance server answers: the context asks its config again later.
+            EtHttpContext early = new EtHttpContext(config);
+            server = Started();
+            Ok(early.Regist(Key, Secret, new List<UserInfo> { new UserInfo("alice") }));
+            Assert.Equal(address, config.GetServerInfoByType(ServerType.WS));
+            server.Stop();
+            Assert.Equal(address, config.GetServerInfoByType(ServerType.WS));
+        }
+
+        [Fact]
+        public void CompatibleBalanceFindsTheServerAndKeepsItCached()
+        {
+            EtConfig config = new EtConfig(Key, Secret, "127.0.0.1", balancePort, "alice", true);
+            Assert.Equal(address, config.GetServerInfoByType(ServerType.WS));
+            Assert.Equal("", new EtConfig("", Secret, "127.0.0.1", balancePort, "alice", true).GetServerInfoByType(ServerType.WS));
+            server.Stop();
+            Assert.Equal(address, config.GetServerInfoByType(ServerType.WS));
+        }
+
+        [Fact]
+        public void OlderBalanceClientFindsTheServerAndAWrongSignatureGetsNone()
+        {
+            LBResponse response = new EtBanlanceService("127.0.0.1", balancePort, "alice").GetServerInfo(ServerType.WS);
+            Assert.Equal(address, response.data);
+            Assert.False(response.SessionTimeOut);
+            LBRequest forged = new LBRequest { version = 1, requestTpye = 2, uid = "alice", randrom = ClsTools.GetTimstamp(), md5 = new string('0', 32) };
+            Assert.Equal("", forged.DoRequest("127.0.0.1", balancePort).data);
         }
     }
 }
