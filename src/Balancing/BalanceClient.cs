@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net.Sockets;
 using System.Text;
 using Et.Banlance;
@@ -242,9 +243,10 @@ namespace Balancing
         private static string SendQuery(string host, int port, byte[] data, int timeout = 5000)
         {
             string result = string.Empty;
+            TcpClient client = null;
             try
             {
-                TcpClient client = new TcpClient(host, port);
+                client = new TcpClient(host, port);
                 client.SendTimeout = timeout;
                 client.ReceiveTimeout = timeout;
                 NetworkStream stream = client.GetStream();
@@ -266,6 +268,15 @@ namespace Balancing
             catch (SocketException)
             {
                 result = string.Empty;
+            }
+            catch (IOException)
+            {
+                result = string.Empty;
+            }
+            finally
+            {
+                if (client != null)
+                    client.Close();
             }
             return result;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Net;
@@ -34,10 +35,10 @@ namespace Et.Banlance
         public byte[] GetBytes()
         {
             int offset = 0;
-            // Buffer size is summed from the live string lengths rather than taken from the fixed
-            // slots, so randrom must be 10 bytes and md5 32 bytes or the slot offsets below go
-            // past the array.
-            int len = startFlag.Length + 1 + 2+ 1 + 1 + randrom.Length + md5.Length + uid.Length;
+            // Buffer size is summed from the live string lengths (the uid by its UTF-8 bytes) rather
+            // than taken from the fixed slots, so randrom must be 10 bytes and md5 32 bytes or the
+            // slot offsets below go past the array.
+            int len = startFlag.Length + 1 + 2+ 1 + 1 + randrom.Length + md5.Length + Encoding.UTF8.GetByteCount(uid);
             byte[] bytes = new byte[len];
             //0-1
             byte[] temp = Encoding.UTF8.GetBytes(startFlag);
@@ -76,16 +77,18 @@ namespace Et.Banlance
         }
 
         /// <summary>
-        /// Sends one request and parses whatever the first read returns; returns null on a connect
-        /// or null-argument failure.
+        /// Sends one request and parses whatever the first read returns; returns null on a connect,
+        /// null-argument or read failure, such as no reply within 5 seconds.
         /// </summary>
         public LBResponse DoRequest(string server, int port)
         {
             LBResponse resp = null;
+            TcpClient tcpClient = null;
             try
             {
                 byte[] bindata = this.GetBytes();
-                TcpClient tcpClient = new TcpClient(server, port);
+                tcpClient = new TcpClient(server, port);
+                tcpClient.ReceiveTimeout = 5000;
                 NetworkStream stream = tcpClient.GetStream();
                 if (bindata != null)
                     stream.Write(bindata, 0, bindata.Length);
@@ -115,6 +118,16 @@ namespace Et.Banlance
             {
                 Console.WriteLine("SocketException: {0}", e);
                 resp = null;
+            }
+            catch (IOException e)
+            {
+                Console.WriteLine("IOException: {0}", e);
+                resp = null;
+            }
+            finally
+            {
+                if (tcpClient != null)
+                    tcpClient.Close();
             }
             return resp;
         }

@@ -65,13 +65,14 @@ namespace EtDevQuickTool
         public EtProto GetEtProto(byte cmd,byte seq,byte[] data)
         {
             EtProto proto = null;
-            // Returns null for empty payload; the returned object's length stays 0.
+            // Returns null for empty payload.
             if (data == null || data.Length < 1)
                 return null;
             proto = new EtProto();
             proto.cmd = cmd;
             proto.seq = seq;
             proto.data = data;
+            proto.length = (ushort)(2 + data.Length + 1);
             return proto;
         }
 

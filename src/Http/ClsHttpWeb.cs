@@ -86,8 +86,10 @@ namespace Et.Http
                 Stream s = res.GetResponseStream();
 
                 var code = Encoding.GetEncoding("utf-8");
-                var sr = new StreamReader(s, code);
-                return sr.ReadToEnd();
+                using (var sr = new StreamReader(s, code))
+                {
+                    return sr.ReadToEnd();
+                }
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Net.Sockets;
@@ -37,11 +38,11 @@ namespace Protocol
         /// <returns></returns>
         private int GetFieldLength(string s, int length)
         {
-            // Returns the larger of the string length and the field width, so a short value is
+            // Returns the larger of the UTF-8 byte length and the field width, so a short value is
             // padded with zero bytes.
-            if (s.Length > length)
+            if (Encoding.UTF8.GetByteCount(s) > length)
             {
-                return s.Length;
+                return Encoding.UTF8.GetByteCount(s);
             }
             else
             {
@@ -133,10 +134,11 @@ namespace Protocol
         public LBResponse SendRequest(string host, int port, int timeout = 5000)
         {
             LBResponse response = null;
+            TcpClient client = null;
             try
             {
                 byte[] data = BuildPacket();
-                TcpClient client = new TcpClient(host, port);
+                client = new TcpClient(host, port);
                 /// 设置超时毫秒
                 client.SendTimeout = timeout;
                 client.ReceiveTimeout = timeout;
@@ -178,6 +180,16 @@ namespace Protocol
             {
                 Console.WriteLine("SocketException: {0}", e);
                 response = null;
+            }
+            catch (IOException e)
+            {
+                Console.WriteLine("IOException: {0}", e);
+                response = null;
+            }
+            finally
+            {
+                if (client != null)
+                    client.Close();
             }
             return response;
         }

@@ -159,9 +159,9 @@ namespace Et.Utility
                 for (int i = 0; i < len;i++ )
                 {
                     rng.GetBytes(buffer);
-                    // Each of the len characters is a digit from 0 to 8, e.g. len 6 gives
+                    // Each of the len characters is a digit from 0 to 9, e.g. len 6 gives
                     // "305817"; len 0 or less gives an empty string.
-                    sb.Append(BitConverter.ToUInt32(buffer, 0) % 9);
+                    sb.Append(BitConverter.ToUInt32(buffer, 0) % 10);
                 }
             }
             return sb.ToString();

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Et.File.Client;
+using EtDevQuickTool;
 using Et.Im;
 using Et.Model;
 using Xunit;
@@ -56,6 +57,13 @@ namespace Et.Tests
             Assert.Equal("", FileNameService.GetRemoteFileNameByFileId("a.jpg"));
             Assert.Equal("", FileNameService.GetGroupNameByFileId("/group1/a.jpg"));
             Assert.Equal("", FileNameService.GetRemoteFileNameByFileId("/group1/a.jpg"));
+        }
+
+        [Fact]
+        public void ProtoFrameFromGetEtProtoCarriesItsLength()
+        {
+            byte[] payload = { 9, 8, 7, 6 };
+            Assert.Equal(new EtProto(1, 2, payload).GetBytes(), new EtProto().GetEtProto(1, 2, payload).GetBytes());
         }
 
         [Fact]

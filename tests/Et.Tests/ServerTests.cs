@@ -166,6 +166,11 @@ namespace Et.Tests
             Assert.Equal(address, config.GetServerInfoByType(ServerType.WS));
             server.Stop();
             Assert.Equal(address, config.GetServerInfoByType(ServerType.WS));
+            // A balance server that takes the connection but never answers gives no address.
+            TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            Assert.Equal("", new EtConfig(Key, Secret, "127.0.0.1", ((IPEndPoint)silent.LocalEndpoint).Port, "alice").GetServerInfoByType(ServerType.WS));
+            silent.Stop();
         }
 
         [Fact]
