@@ -60,8 +60,8 @@ namespace Et.Banlance
             req.uid = this.uid;
             // Timestamp and uid hash go into the fixed 10- and 32-byte request slots, so their
             // lengths must match.
-            req.randrom = ClsTools.GetTimstamp();
-            req.md5 = ClsTools.EncodeMD5(req.uid + req.randrom);
+            req.timestamp = ClsTools.GetTimstamp();
+            req.md5 = ClsTools.EncodeMD5(req.uid + req.timestamp);
             // Reuses the cached response unless none exists, a different server type is asked for,
             // or the session has timed out.
             if (response == null || req.requestTpye != response.requestTpye || response.SessionTimeOut)

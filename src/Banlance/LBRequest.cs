@@ -9,13 +9,13 @@ namespace Et.Banlance
 {
     class LBRequest
     {
-        public string randrom = string.Empty;
+        public string timestamp = string.Empty;
         public string md5 = string.Empty;
         public byte version = 0;
         public byte encry = 0;
         public byte requestTpye = 0;
-        public string uid = defualtUid;
-        private static readonly string defualtUid = "YOUR_DEFAULT_UID";
+        public string uid = defaultUid;
+        private static readonly string defaultUid = "YOUR_DEFAULT_UID";
         /// <summary>
         /// 平衡消息头
         /// </summary>
@@ -36,9 +36,9 @@ namespace Et.Banlance
         {
             int offset = 0;
             // Buffer size is summed from the live string lengths (the uid by its UTF-8 bytes) rather
-            // than taken from the fixed slots, so randrom must be 10 bytes and md5 32 bytes or the
+            // than taken from the fixed slots, so timestamp must be 10 bytes and md5 32 bytes or the
             // slot offsets below go past the array.
-            int len = startFlag.Length + 1 + 2+ 1 + 1 + randrom.Length + md5.Length + Encoding.UTF8.GetByteCount(uid);
+            int len = startFlag.Length + 1 + 2+ 1 + 1 + timestamp.Length + md5.Length + Encoding.UTF8.GetByteCount(uid);
             byte[] bytes = new byte[len];
             //0-1
             byte[] temp = Encoding.UTF8.GetBytes(startFlag);
@@ -61,10 +61,10 @@ namespace Et.Banlance
             bytes[offset] = this.requestTpye;
             offset++;
             //7-16
-            temp = Encoding.UTF8.GetBytes(randrom);
+            temp = Encoding.UTF8.GetBytes(timestamp);
             Array.Copy(temp, 0, bytes, offset, temp.Length);
             // Offset advances by the fixed slot width, not by the encoded length, so a shorter
-            // randrom leaves zero padding.
+            // timestamp leaves zero padding.
             offset += 10;
             //17-48
             temp = Encoding.UTF8.GetBytes(md5);

@@ -8,7 +8,7 @@ namespace Core
     /// </summary>
     public class EtConfig
     {
-        private BalanceClient etEtBanlanceService;
+        private BalanceClient balanceClient;
 
         private string _Appkey;
         /// <summary>
@@ -98,7 +98,7 @@ namespace Core
 
             // The balancing client gets its own copy of server, port, uid and mode now, so later
             // changes to Uid do not reach it.
-            etEtBanlanceService = new BalanceClient(banlanceServer, banlanceServerPort, uid, compatible);
+            balanceClient = new BalanceClient(banlanceServer, banlanceServerPort, uid, compatible);
         }
 
         /// <summary>
@@ -108,18 +108,18 @@ namespace Core
         /// <returns></returns>
         public string GetServerInfoByType(ServerType tp)
         {
-            if (etEtBanlanceService != null)
+            if (balanceClient != null)
             {
                 LBResponse lbr = null;
                 // Compatible mode queries by app key; the other mode sends the binary request
                 // built from the uid. Both reuse the last answer while it is still valid.
                 if (this.Compatible)
                 {
-                    lbr = etEtBanlanceService.GetCachedServer(_Appkey, tp);
+                    lbr = balanceClient.GetCachedServer(_Appkey, tp);
                 }
                 else
                 {
-                    lbr = etEtBanlanceService.QueryServer(tp);
+                    lbr = balanceClient.QueryServer(tp);
                 }
                 if (lbr != null)
                 {

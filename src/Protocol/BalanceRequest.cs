@@ -22,7 +22,7 @@ namespace Protocol
         /// </summary>
         public byte Version;
         /// <summary>
-        /// 格式化版本结束符
+        /// 数据包长度
         /// </summary>
         public short PacketLength()
         {

@@ -189,7 +189,7 @@ namespace Et.Tests
             LBResponse response = new EtBanlanceService("127.0.0.1", balancePort, "alice").GetServerInfo(ServerType.WS);
             Assert.Equal(address, response.data);
             Assert.False(response.SessionTimeOut);
-            LBRequest forged = new LBRequest { version = 1, requestTpye = 2, uid = "alice", randrom = ClsTools.GetTimstamp(), md5 = new string('0', 32) };
+            LBRequest forged = new LBRequest { version = 1, requestTpye = 2, uid = "alice", timestamp = ClsTools.GetTimstamp(), md5 = new string('0', 32) };
             Assert.Equal("", forged.DoRequest("127.0.0.1", balancePort).data);
         }
     }
