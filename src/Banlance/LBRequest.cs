@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System.Net;
 using System.Net.Sockets;
 
 namespace Et.Banlance
@@ -100,10 +99,6 @@ namespace Et.Banlance
                 int readCount = stream.Read(bindata, 0, bindata.Length);
                 byte[] read = new byte[readCount];
                 Array.Copy(bindata, 0, read, 0, readCount);
-                // Reads the big-endian length field at bytes 3-4 of the reply, converting it to
-                // host order.
-                Int16 length = BitConverter.ToInt16(bindata, 3);
-                length = IPAddress.HostToNetworkOrder(length);
                 resp = new LBResponse();
                 resp.InitBytes(read);
                 stream.Close();

@@ -44,8 +44,7 @@ namespace EtDevQuickTool
             byte[] bytes = new byte[totalLen];
             bytes[0] = 0xff;
             bytes[1] = 0xff;
-            byte[] tempbit = null;
-            tempbit = BitConverter.GetBytes(this.length);
+            byte[] tempbit = BitConverter.GetBytes(this.length);
             // Length is written high byte first, swapping the little-endian BitConverter output.
             bytes[2] = tempbit[1];
             bytes[3] = tempbit[0];
@@ -64,11 +63,10 @@ namespace EtDevQuickTool
 
         public EtProto GetEtProto(byte cmd,byte seq,byte[] data)
         {
-            EtProto proto = null;
             // Returns null for empty payload.
             if (data == null || data.Length < 1)
                 return null;
-            proto = new EtProto();
+            EtProto proto = new EtProto();
             proto.cmd = cmd;
             proto.seq = seq;
             proto.data = data;

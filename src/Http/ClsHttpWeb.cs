@@ -85,8 +85,7 @@ namespace Et.Http
                 var res = (HttpWebResponse) req.GetResponse();
                 Stream s = res.GetResponseStream();
 
-                var code = Encoding.GetEncoding("utf-8");
-                using (var sr = new StreamReader(s, code))
+                using (var sr = new StreamReader(s, Encoding.UTF8))
                 {
                     return sr.ReadToEnd();
                 }
@@ -113,11 +112,9 @@ namespace Et.Http
             // 参数边界由时间戳生成，结尾会加上"--"
             var boundary = "---------------------------" + DateTime.Now.Ticks.ToString("x");
 
-            // 编码
-            var b = Encoding.ASCII.GetBytes("\r\n--" + boundary + "\r\n");
             // The closing boundary ends with "--"; the whole body is the header, then the file
             // bytes, then this trailer.
-            var f = Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n");
+            var endBoundary = Encoding.ASCII.GetBytes("\r\n--" + boundary + "--\r\n");
 
             // 除了文件内容外(文件内容需要另行处理)的其余表单数据
             var strPostHeader = new StringBuilder();
@@ -153,7 +150,7 @@ namespace Et.Http
             var fileStream = new FileStream(strFileToUpload, FileMode.Open, FileAccess.Read);
 
             // E.g. a 120-byte header, a 5,000-byte file and a 50-byte trailer give 5,170.
-            var lengthFile = postHeadbytes.Length + fileStream.Length + f.Length;
+            var lengthFile = postHeadbytes.Length + fileStream.Length + endBoundary.Length;
             reqFileUpload.ContentLength = lengthFile;
 
             // 获得请求流
@@ -197,14 +194,13 @@ namespace Et.Http
             fileStream.Close();
 
             // 添加尾部的边界
-            stream.Write(f, 0, f.Length);
+            stream.Write(endBoundary, 0, endBoundary.Length);
 
             // 获取服务器端的响应
             var myResp = reqFileUpload.GetResponse();
             Stream respStream = myResp.GetResponseStream();
 
-            var code = Encoding.GetEncoding("utf-8");
-            var sr = new StreamReader(respStream, code);
+            var sr = new StreamReader(respStream, Encoding.UTF8);
             var strReturn = sr.ReadToEnd();
 
             fileStream.Close();

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Net.Sockets;
-using System.Net;
 using Et.Banlance;
 using ResourceStrings;
 
@@ -160,8 +159,6 @@ namespace Protocol
                 byte[] tdata = new byte[bytes];
                 Array.Copy(data, 0, tdata, 0, bytes);
 
-                short tstFmt = BitConverter.ToInt16(data, 3);
-                tstFmt = IPAddress.HostToNetworkOrder(tstFmt);
                 response = new LBResponse();
                 response.InitBytes(tdata);
 

@@ -142,8 +142,7 @@ namespace Et.Utility
                 return null;
             }
             // ASCII encoding turns every non-ASCII character into '?'.
-            ASCIIEncoding encoding = new ASCIIEncoding();
-            return encoding.GetBytes(postData);
+            return Encoding.ASCII.GetBytes(postData);
         }
       
         /// <summary>
@@ -173,11 +172,9 @@ namespace Et.Utility
         /// <returns></returns>
         public static string GetTimstamp()
         {
-            long timstamp;
-            var dt = DateTime.Now;
             // There are 10,000,000 ticks per second, so this is whole seconds since the Unix epoch
             // in UTC; the division drops fractions, e.g. 15,000,000 ticks gives 1.
-            timstamp = (dt.ToUniversalTime().Ticks - new DateTime(1970, 1, 1, 0, 0, 0, 0).Ticks)/10000000;
+            long timstamp = (DateTime.Now.ToUniversalTime().Ticks - new DateTime(1970, 1, 1, 0, 0, 0, 0).Ticks) / TimeSpan.TicksPerSecond;
             return timstamp.ToString();
         }
     }
