@@ -12,7 +12,6 @@ namespace Et.Im.Messages
 
         private byte[] grantedQosLevels;
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public EtMsgSubscribedEventArgs(ushort messageId, byte[] grantedQosLevels)
         {
             this.messageId = messageId;
@@ -23,17 +22,13 @@ namespace Et.Im.Messages
 
         public ushort MessageId
         {
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get { return messageId; }
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             internal set { messageId = value; }
         }
 
         public byte[] GrantedQoSLevels
         {
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get { return grantedQosLevels; }
-            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             internal set { grantedQosLevels = value; }
         }
     }
